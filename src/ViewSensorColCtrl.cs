@@ -1,0 +1,126 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+
+namespace SpeedOMeter
+{
+    /// <summary>
+    /// Таблица датчиков: название и значение
+    /// </summary>
+    public class ViewSensorColCtrl : UserControl
+    {
+        /// <summary>
+        /// Таблица
+        /// </summary>
+        protected FillDataGrid m_cGrid = new FillDataGrid();
+
+        /// <summary>
+        /// Данные таблицы
+        /// </summary>
+        protected DataTable m_cTable = new DataTable("Sensors");
+
+        public ViewSensorColCtrl()
+        {
+            m_cGrid.Dock = DockStyle.Fill;
+            m_cGrid.ReadOnly = true;
+            m_cGrid.CaptionVisible = false;
+            Controls.Add(m_cGrid);
+            m_cGrid.Resize += new EventHandler(m_cGrid_Resize);
+        }
+
+        /// <summary>
+        /// Создать таблицу и колонки
+        /// </summary>
+        public void CreateTables()
+        {
+            m_cTable.Columns.Add("Name", typeof(string));
+            m_cTable.Columns.Add("Value", typeof(string));
+            DataGridTableStyle cStyle = new DataGridTableStyle();
+            cStyle.MappingName = m_cTable.TableName;
+            cStyle.RowHeadersVisible = false;
+            DataGridTextBoxColumn cNameColumn = new DataGridTextBoxColumn();
+            cNameColumn.MappingName = "Name";
+            DataGridTextBoxColumn cValueColumn = new DataGridTextBoxColumn();
+            cValueColumn.MappingName = "Value";
+            if (GPSWrapper.IsRussianLocale())
+            {
+                cNameColumn.HeaderText = "Датчик";
+                cValueColumn.HeaderText = "Значение";
+            }
+            else
+            {
+                cNameColumn.HeaderText = "Sensor";
+                cValueColumn.HeaderText = "Value";
+            }
+            cStyle.GridColumnStyles.Add(cNameColumn);
+            cStyle.GridColumnStyles.Add(cValueColumn);
+            m_cGrid.TableStyles.Add(cStyle);
+            m_cGrid.FillColumns();
+        }
+
+        /// <summary>
+        /// Обновить названия и значения датчиков, сохраняя выделенную строку
+        /// </summary>
+        public void UpdateSensorList()
+        {
+            int nCurrent = m_cGrid.CurrentRowIndex;
+            while (m_cTable.Rows.Count > GPSWrapper.SensorsCount)
+            {
+                m_cTable.Rows.RemoveAt(m_cTable.Rows.Count - 1);
+            }
+            for (int i = 0; i < GPSWrapper.SensorsCount; i++)
+            {
+                string strName = GPSWrapper.GetSensorNameAt(i);
+                string strValue = GPSWrapper.GetSensorValueAt(i);
+                if (i < m_cTable.Rows.Count)
+                {
+                    m_cTable.Rows[i][0] = strName;
+                    m_cTable.Rows[i][1] = strValue;
+                }
+                else
+                {
+                    m_cTable.Rows.Add(new object[] { strName, strValue });
+                }
+            }
+            // The table is bound once it has its rows: the grid does not take rows added to a bound
+            // empty table well.
+            if (m_cGrid.DataSource == null)
+            {
+                m_cGrid.DataSource = m_cTable;
+            }
+            if (nCurrent >= 0 && nCurrent < m_cTable.Rows.Count)
+            {
+                m_cGrid.CurrentRowIndex = nCurrent;
+            }
+        }
+
+        /// <summary>
+        /// Сбросить все датчики
+        /// </summary>
+        public void ResetAllSensors()
+        {
+            for (int i = 0; i < GPSWrapper.SensorsCount; i++)
+            {
+                GPSWrapper.ResetSensor(i);
+            }
+            UpdateSensorList();
+        }
+
+        /// <summary>
+        /// Сбросить выделенный датчик
+        /// </summary>
+        public void ResetCurrentSensor()
+        {
+            if (m_cGrid.CurrentRowIndex >= 0)
+            {
+                GPSWrapper.ResetSensor(m_cGrid.CurrentRowIndex);
+            }
+            UpdateSensorList();
+        }
+
+        private void m_cGrid_Resize(object sender, EventArgs e)
+        {
+            m_cGrid.FillColumns();
+        }
+    }
+}
