@@ -28,7 +28,13 @@ namespace SpeedOMeter.Tests
         {
             RunProgram(delegate (MainForm f)
             {
-                Assert.Equal(GPSWrapper.SensorsCount, Table(f).Rows.Count);
+                string[] strNames = new string[] { "Speed", "Max speed", "Distance", "Latitude", "Longitude", "Altitude", "Azimuth", "Current time" };
+                Assert.Equal(strNames.Length, Table(f).Rows.Count);
+                for (int i = 0; i < strNames.Length; i++)
+                {
+                    Assert.Equal(strNames[i], Table(f).Rows[i][0]);
+                    Assert.NotEqual("", Table(f).Rows[i][1]);
+                }
                 Assert.Equal("No signal", Value(f, "Speed"));
                 Assert.Equal("0.00 km", Value(f, "Distance"));
                 Assert.Equal("Options", f.Menu.MenuItems[0].Text);

@@ -39,7 +39,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
             cBuilder.Append("Account: ").Append(strAccount).Append('\n');
             cBuilder.Append("To: ").Append(String.Join(", ", cAddresses.ToArray())).Append('\n');
             cBuilder.Append("Body: ").Append(strBody).Append("\n\n");
-            File.AppendAllText(PathOf("outbox.txt"), cBuilder.ToString(), Encoding.UTF8);
+            File.AppendAllText(PathOf("outbox.txt"), cBuilder.ToString(), new UTF8Encoding(false));
         }
     }
 
