@@ -511,17 +511,14 @@ static char *trim(char *s)
     return s;
 }
 
-/* Is the line the header of the section sect? */
-static int is_section(const char *line, const char *sect)
+/* Is the trimmed line t (changed in place) the header of the section sect? */
+static int is_section(char *t, const char *sect)
 {
-    char tmp[512];
-    snprintf(tmp, sizeof(tmp), "%s", line);
-    char *t = trim(tmp);
     size_t n = strlen(t);
     if (n < 2 || t[0] != '[' || t[n - 1] != ']')
         return 0;
     t[n - 1] = 0;
-    return sect && strcasecmp(trim(t + 1), sect) == 0;
+    return strcasecmp(trim(t + 1), sect) == 0;
 }
 
 /* When the line is key=value for param, returns the value's start in line. */
@@ -549,16 +546,17 @@ static int ini_find(const ini_t *ini, const char *sect, const char *param, int *
     for (int i = 0; i < ini->count; i++) {
         char tmp[512];
         snprintf(tmp, sizeof(tmp), "%s", ini->lines[i]);
-        if (trim(tmp)[0] == '[') {
+        char *t = trim(tmp);
+        if (t[0] == '[') {
             if (in)
                 return -1;
-            in = is_section(ini->lines[i], sect);
+            in = is_section(t, sect);
             if (in)
                 *end = i + 1;
             continue;
         }
         if (in) {
-            if (*trim(tmp))
+            if (*t)
                 *end = i + 1;
             if (key_value(ini->lines[i], param))
                 return i;

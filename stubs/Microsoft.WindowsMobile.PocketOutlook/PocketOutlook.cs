@@ -115,11 +115,11 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         {
             foreach (string strLine in Store.ReadLines("contacts.txt"))
             {
-                string[] strParts = strLine.Split(';');
                 if (strLine.Trim().Length == 0)
                 {
                     continue;
                 }
+                string[] strParts = strLine.Split(';');
                 Contact cContact = new Contact();
                 cContact.FileAs = strParts[0].Trim();
                 cContact.MobileTelephoneNumber = strParts.Length > 1 ? strParts[1].Trim() : "";
@@ -136,20 +136,22 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
     public class OutlookSession
     {
+        private List<EmailAccount> m_cAccounts = new List<EmailAccount>();
+
+        public OutlookSession()
+        {
+            foreach (string strLine in Store.ReadLines("accounts.txt"))
+            {
+                if (strLine.Trim().Length > 0)
+                {
+                    m_cAccounts.Add(new EmailAccount(strLine.Trim()));
+                }
+            }
+        }
+
         public List<EmailAccount> EmailAccounts
         {
-            get
-            {
-                List<EmailAccount> cAccounts = new List<EmailAccount>();
-                foreach (string strLine in Store.ReadLines("accounts.txt"))
-                {
-                    if (strLine.Trim().Length > 0)
-                    {
-                        cAccounts.Add(new EmailAccount(strLine.Trim()));
-                    }
-                }
-                return cAccounts;
-            }
+            get { return m_cAccounts; }
         }
 
         public ContactFolder Contacts
