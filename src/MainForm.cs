@@ -548,7 +548,8 @@ namespace SpeedOMeter
         /// <param name="e"></param>
         private void MainForm_KeyDown(object sender, KeyEventArgs e)
         {
-            // KeyPreview is on, so the form sees the arrow keys before the child controls do.
+            // KeyPreview is on, and the table and the widget page hand Left and Right here before
+            // they use them themselves; a key that pages goes no further.
             if (m_bUseJoystick)
             {
                 if (e.KeyCode == Keys.Left)
@@ -559,6 +560,7 @@ namespace SpeedOMeter
                 {
                     ShowNextWidget();
                 }
+                e.Handled = (e.KeyCode == Keys.Left || e.KeyCode == Keys.Right);
             }
         }
 
@@ -773,6 +775,8 @@ namespace SpeedOMeter
             viewGraphicCtrl1.Visible = true;
             viewSensorColCtrl1.Enabled = false;
             viewSensorColCtrl1.Visible = false;
+            // The page shown keeps the focus, so that keys reach it when the window is active again.
+            ActiveControl = viewGraphicCtrl1;
             menuItemWidgtes.MenuItems[0].Checked = false;
             // The same offset of 2 applies here: items 0 and 1 are the table entry and the
             // separator.

@@ -309,8 +309,8 @@ namespace SpeedOMeter
 
             string[] ports = OptionForm.GetComPortNames();
 
-            // EnableItems reaches only the form's direct children, so the button that stops the
-            // search is turned back on by itself below.
+            // EnableItems locks every setting, the button that stops the search too, so that
+            // button is turned back on by itself below.
             this.EnableItems(false);
 
             this.btnAuto.Enabled = true;
@@ -335,8 +335,10 @@ namespace SpeedOMeter
 
         protected void EnableItems(bool bEnable)
         {
-            for (int i = 0; i < base.Controls.Count; i++)
-                base.Controls[i].Enabled = bEnable;
+            for (int i = 0; i < tabPage1.Controls.Count; i++)
+                tabPage1.Controls[i].Enabled = bEnable;
+            tabPage2.Enabled = bEnable;
+            tabPage3.Enabled = bEnable;
         }
 
         private void OptionForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -42,6 +42,14 @@ namespace SpeedOMeter
             base.OnClick(e);
         }
 
+        /// <summary>
+        /// Влево и вправо листают страницы (KeyDown формы), а не переводят фокус
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Left || keyData == Keys.Right || base.IsInputKey(keyData);
+        }
+
         protected override void OnDoubleClick(EventArgs e)
         {
             GPSWrapper.OnDoubleClick();

@@ -55,7 +55,7 @@ namespace SpeedOMeter
             cStyle.GridColumnStyles.Add(cNameColumn);
             cStyle.GridColumnStyles.Add(cValueColumn);
             m_cGrid.TableStyles.Add(cStyle);
-            m_cGrid.FillColumns();
+            m_cGrid_Resize(m_cGrid, EventArgs.Empty);
         }
 
         /// <summary>
@@ -118,9 +118,28 @@ namespace SpeedOMeter
             UpdateSensorList();
         }
 
+        /// <summary>
+        /// Влево и вправо сначала получает форма (листание страниц), а уже потом таблица
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            // The grid takes every arrow key before the form's KeyPreview would see it.
+            if ((keyData == Keys.Left || keyData == Keys.Right) && ProcessKeyPreview(ref msg))
+            {
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         private void m_cGrid_Resize(object sender, EventArgs e)
         {
             m_cGrid.FillColumns();
+            // Columns that fill the grid exactly make it scroll to the value column when that is
+            // selected, which its scroll bar, having nothing to scroll, refuses: one pixel less.
+            if (m_cGrid.TableStyles.Count > 0)
+            {
+                m_cGrid.TableStyles[0].GridColumnStyles[1].Width--;
+            }
         }
     }
 }

@@ -152,16 +152,69 @@ namespace SpeedOMeter.Tests
             cSwipe(100, 110, 1);   // too short to page
             cSwipe(40, 200, 0);    // left to right: previous
 
-            Call(f, "MainForm_KeyDown", f, new KeyEventArgs(Keys.Left));
+            FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
+            PressKey(f, Keys.Left);     // from a widget page
             Assert.Equal(-1, GPSWrapper.CurrentWidget);
             Assert.True(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1").Visible);
             Assert.NotNull(f.Menu);
-            Call(f, "MainForm_KeyDown", f, new KeyEventArgs(Keys.Left));
+            PressKey(f, Keys.Down);
+            Assert.Equal(1, cGrid.CurrentRowIndex);
+            PressKey(f, Keys.Left);     // from the table
             Assert.Equal(1, GPSWrapper.CurrentWidget);
+            Assert.Equal(new DataGridCell(1, 0), cGrid.CurrentCell);
+            // a widget page keeps the keys after a dialog
+            WithDialog<OptionForm>(delegate { f.ExternalCommand(5); }, delegate (OptionForm o) { Click(o, "menuItemCancel"); });
+            Call(f, "WndProc", Message.Create(f.Handle, 0x0007, IntPtr.Zero, IntPtr.Zero));    // WM_SETFOCUS
+            PressKey(f, Keys.Right);
+            Assert.Equal(-1, GPSWrapper.CurrentWidget);
+            PressKey(f, Keys.Right);
+            Assert.Equal(0, GPSWrapper.CurrentWidget);
 
             Set(f, "m_bUseJoystick", false);
-            Call(f, "MainForm_KeyDown", f, new KeyEventArgs(Keys.Right));
-            Assert.Equal(1, GPSWrapper.CurrentWidget);
+            PressKey(f, Keys.Right);
+            Assert.Equal(0, GPSWrapper.CurrentWidget);
+            Click(f, "menuItemGrid");
+            PressKey(f, Keys.Right);
+            Assert.Equal(-1, GPSWrapper.CurrentWidget);
+            Assert.True(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1").Visible);
+        }
+
+        /// <summary>
+        /// A key press as the message loop hands it to the focused control.
+        /// </summary>
+        private static void PressKey(Form cForm, Keys eKey)
+        {
+            Control cFocused = Focused(cForm);
+            Assert.NotNull(cFocused);
+            Message m = Message.Create(cFocused.Handle, 0x0100, (IntPtr)(int)eKey, IntPtr.Zero);
+            if (cFocused.PreProcessControlMessage(ref m) != PreProcessControlState.MessageProcessed)
+                Call(cFocused, "WndProc", m);
+            Pump(100);
+        }
+
+        private static Control Focused(Control cParent)
+        {
+            foreach (Control cControl in cParent.Controls)
+            {
+                Control cFocused = cControl.Focused ? cControl : Focused(cControl);
+                if (cFocused != null)
+                    return cFocused;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void Table_AClickOnAValueSelectsItsRow()
+        {
+            MainForm f = StartMainForm();
+            FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
+            System.Drawing.Rectangle cCell = cGrid.GetCellBounds(2, 1);
+            IntPtr nPoint = (IntPtr)((cCell.Y + cCell.Height / 2) << 16 | (cCell.X + cCell.Width / 2));
+            Call(cGrid, "WndProc", Message.Create(cGrid.Handle, 0x0201, (IntPtr)1, nPoint));    // WM_LBUTTONDOWN
+            Call(cGrid, "WndProc", Message.Create(cGrid.Handle, 0x0202, IntPtr.Zero, nPoint));  // WM_LBUTTONUP
+            Pump(100);
+            Assert.Equal(new DataGridCell(2, 1), cGrid.CurrentCell);
+            Assert.True(cGrid.Visible);
         }
 
         [Fact]

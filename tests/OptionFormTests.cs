@@ -124,6 +124,37 @@ namespace SpeedOMeter.Tests
         }
 
         [Fact]
+        public void PortSearch_ASecondPressAnsweredYesAbortsIt()
+        {
+            Process cPort = Process.Start(new ProcessStartInfo("socat", "PTY,link=/dev/ttyUSB9,raw,echo=0 PTY,raw,echo=0") { UseShellExecute = false });
+            Pump(delegate { return File.Exists("/dev/ttyUSB9"); }, 10);
+            try
+            {
+                MainForm f = StartMainForm();
+                WithDialog<OptionForm>(delegate { Click(f, "menuItemOption"); }, delegate (OptionForm o)
+                {
+                    o.UseGPSAPI = false;
+                    Button cSearch = Get<Button>(o, "btnAuto");
+                    Click(o, "btnAuto");
+                    Pump(delegate { return Get<Label>(o, "labelProgress").Text.EndsWith("/dev/ttyUSB9"); }, 10);
+                    Assert.False(Get<ComboBox>(o, "comboBoxPort").CanSelect);
+                    Assert.Equal("Port searching: Abort searching?", AnswerMessageBox(delegate { Click(o, "btnAuto"); }, DialogResult.No));
+                    Assert.Equal("Abort", cSearch.Text);
+                    AnswerMessageBox(delegate { Click(o, "btnAuto"); }, DialogResult.Yes);
+                    Assert.Equal("Search", cSearch.Text);
+                    Pump(1000);
+                    Assert.True(Get<ComboBox>(o, "comboBoxPort").CanSelect);
+                    Assert.Equal(2, Application.OpenForms.Count);     // no later report
+                    Click(o, "menuItemCancel");
+                });
+            }
+            finally
+            {
+                Stop(cPort);
+            }
+        }
+
+        [Fact]
         public void Tags_ActivatingATagInsertsItsTextAtTheCaret()
         {
             OptionForm o = new OptionForm();
