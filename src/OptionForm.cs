@@ -230,13 +230,11 @@ namespace SpeedOMeter
 			}
 
 			// The menu is detached before the dialog closes; Cancel and Closing do the same.
-			Menu = null;
 			this.DialogResult = DialogResult.OK;
 		}
 
 		private void menuItemCancel_Click(object sender, System.EventArgs e)
 		{
-			Menu = null;
 			this.DialogResult = DialogResult.Cancel;
 		}
 

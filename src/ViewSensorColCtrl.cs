@@ -92,6 +92,9 @@ namespace SpeedOMeter
             {
                 m_cGrid.CurrentRowIndex = nCurrent;
             }
+            // The grid is told of a changed row only while its current row is edited, which ends
+            // once a row is selected or the grid loses the focus: repaint it here.
+            m_cGrid.Invalidate();
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace SpeedOMeter.Tests
         }
 
         [Fact]
-        public void Table_AClickOnAValueSelectsItsRow()
+        public void Table_AClickOnAValueSelectsItsRowAndLaterReadingsArePainted()
         {
             MainForm f = StartMainForm();
             FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
@@ -215,6 +215,15 @@ namespace SpeedOMeter.Tests
             Pump(100);
             Assert.Equal(new DataGridCell(2, 1), cGrid.CurrentCell);
             Assert.True(cGrid.Visible);
+
+            // the next reading is painted (Mono's grid raises no Paint event)
+            int nPaints = 0;
+            cGrid.Invalidated += delegate { nPaints++; };
+            Feed(Fix(Lat, Lon, 27));
+            PumpUntilValue(f, "Latitude", "55°45'30''N");
+            Pump(300);
+            Assert.NotEqual(0, nPaints);
+            Assert.Equal(new DataGridCell(2, 1), cGrid.CurrentCell);
         }
 
         [Fact]

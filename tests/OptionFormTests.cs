@@ -124,13 +124,14 @@ namespace SpeedOMeter.Tests
         }
 
         [Fact]
-        public void PortSearch_ASecondPressAnsweredYesAbortsIt()
+        public void PortSearch_ASecondPressAnsweredYesAbortsItAndCancelWaitsForIt()
         {
             Process cPort = Process.Start(new ProcessStartInfo("socat", "PTY,link=/dev/ttyUSB9,raw,echo=0 PTY,raw,echo=0") { UseShellExecute = false });
             Pump(delegate { return File.Exists("/dev/ttyUSB9"); }, 10);
             try
             {
                 MainForm f = StartMainForm();
+                bool bKeptMenu = false;
                 WithDialog<OptionForm>(delegate { Click(f, "menuItemOption"); }, delegate (OptionForm o)
                 {
                     o.UseGPSAPI = false;
@@ -138,6 +139,9 @@ namespace SpeedOMeter.Tests
                     Click(o, "btnAuto");
                     Pump(delegate { return Get<Label>(o, "labelProgress").Text.EndsWith("/dev/ttyUSB9"); }, 10);
                     Assert.False(Get<ComboBox>(o, "comboBoxPort").CanSelect);
+                    Click(o, "menuItemCancel");     // refused while searching
+                    Pump(300);
+                    bKeptMenu = o.Visible && o.Menu != null;
                     Assert.Equal("Port searching: Abort searching?", AnswerMessageBox(delegate { Click(o, "btnAuto"); }, DialogResult.No));
                     Assert.Equal("Abort", cSearch.Text);
                     AnswerMessageBox(delegate { Click(o, "btnAuto"); }, DialogResult.Yes);
@@ -147,6 +151,7 @@ namespace SpeedOMeter.Tests
                     Assert.Equal(2, Application.OpenForms.Count);     // no later report
                     Click(o, "menuItemCancel");
                 });
+                Assert.True(bKeptMenu);
             }
             finally
             {
