@@ -229,7 +229,7 @@ namespace SpeedOMeter
                 m_cEvents.BeepOnZero = this.checkBoxSoundOnZero.Checked;
 			}
 
-			// The menu is detached before the dialog closes; Cancel and Closing do the same.
+			// Closing detaches the menu, once the close is not refused; Cancel does the same.
 			this.DialogResult = DialogResult.OK;
 		}
 
