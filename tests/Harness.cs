@@ -206,6 +206,11 @@ namespace SpeedOMeter.Tests
             return Get<DataTable>(Get<ViewSensorColCtrl>(cForm, "viewSensorColCtrl1"), "m_cTable");
         }
 
+        protected static FillDataGrid Grid(MainForm cForm)
+        {
+            return Get<FillDataGrid>(Get<ViewSensorColCtrl>(cForm, "viewSensorColCtrl1"), "m_cGrid");
+        }
+
         protected static string Value(MainForm cForm, string strSensor)
         {
             foreach (DataRow cRow in Table(cForm).Rows)

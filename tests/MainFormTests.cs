@@ -113,7 +113,7 @@ namespace SpeedOMeter.Tests
             Assert.Equal("0.93 km", Value(f, "Distance"));
 
             // reset selected: only the Distance row
-            FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
+            FillDataGrid cGrid = Grid(f);
             cGrid.CurrentRowIndex = 2;
             Click(f, "menuItemResetSelected");
             Assert.Equal("0.00 km", Value(f, "Distance"));
@@ -152,7 +152,7 @@ namespace SpeedOMeter.Tests
             cSwipe(100, 110, 1);   // too short to page
             cSwipe(40, 200, 0);    // left to right: previous
 
-            FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
+            FillDataGrid cGrid = Grid(f);
             PressKey(f, Keys.Left);     // from a widget page
             Assert.Equal(-1, GPSWrapper.CurrentWidget);
             Assert.True(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1").Visible);
@@ -207,7 +207,7 @@ namespace SpeedOMeter.Tests
         public void Table_AClickOnAValueSelectsItsRowAndLaterReadingsArePainted()
         {
             MainForm f = StartMainForm();
-            FillDataGrid cGrid = Get<FillDataGrid>(Get<ViewSensorColCtrl>(f, "viewSensorColCtrl1"), "m_cGrid");
+            FillDataGrid cGrid = Grid(f);
             System.Drawing.Rectangle cCell = cGrid.GetCellBounds(2, 1);
             IntPtr nPoint = (IntPtr)((cCell.Y + cCell.Height / 2) << 16 | (cCell.X + cCell.Width / 2));
             Call(cGrid, "WndProc", Message.Create(cGrid.Handle, 0x0201, (IntPtr)1, nPoint));    // WM_LBUTTONDOWN
