@@ -301,12 +301,12 @@ namespace SpeedOMeter
                 Invoke(new UpdateListDelegate(UpdateList));
                 return;
             }
-            // Only the table view is refreshed here and forced to maximized. The widget view
-            // renders through the wrapper's render window instead.
+            // Only the table view is refreshed here, and maximized again when the option asks for
+            // it. The widget view renders through the wrapper's render window instead.
             if (!viewGraphicCtrl1.Visible)
             {
                 viewSensorColCtrl1.UpdateSensorList();
-                if (WindowState != FormWindowState.Maximized)
+                if (m_bMaximizeWindow && WindowState != FormWindowState.Maximized)
                 {
                     WindowState = FormWindowState.Maximized;
                 }
@@ -704,6 +704,7 @@ namespace SpeedOMeter
                     {
                         cEmailMessage.Send(session.EmailAccounts[i]);
                     }
+                    session.Dispose();
                 }
             }
             catch

@@ -511,7 +511,7 @@ namespace SpeedOMeter
         {
             string[] ports = System.IO.Ports.SerialPort.GetPortNames();
 
-            if (ports == null)
+            if (ports == null || ports.Length == 0)
             {
                 ports = new string[20];
                 for (int i = 0; i < ports.Length; i++)
@@ -581,6 +581,7 @@ namespace SpeedOMeter
             {
                 this.textBoxAddress.Text = frm.SelectedNumbers;
             }
+            frm.Dispose();
         }
 
         /// <summary>

@@ -78,6 +78,7 @@ namespace SpeedOMeter
                 if (cContact.Email1Address.Length > 0)
                     this.listViewContacts.Items.Add(new ListViewItem(new string[] { cContact.FileAs, cContact.Email1Address }));
             }
+            cSession.Dispose();
         }
 
         protected void LocalingRename()

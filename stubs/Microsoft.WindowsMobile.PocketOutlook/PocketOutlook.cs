@@ -134,7 +134,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         }
     }
 
-    public class OutlookSession
+    public class OutlookSession : IDisposable
     {
         private List<EmailAccount> m_cAccounts = new List<EmailAccount>();
 
@@ -157,6 +157,12 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         public ContactFolder Contacts
         {
             get { return new ContactFolder(); }
+        }
+
+        // The session lets go of the accounts it read; a disposed session has none.
+        public void Dispose()
+        {
+            m_cAccounts.Clear();
         }
     }
 }
