@@ -17,7 +17,7 @@ namespace SpeedOMeter
         private System.Windows.Forms.MenuItem menuItemResetPopup;
         private System.Windows.Forms.MenuItem menuItemResetSelected;
         private System.Windows.Forms.MenuItem menuItem3;
-        private System.Windows.Forms.MenuItem menuItemWidgtes;
+        private System.Windows.Forms.MenuItem menuItemWidgets;
         private System.Windows.Forms.MenuItem menuItemGrid;
         private System.Windows.Forms.MenuItem menuItem2;
 
@@ -55,7 +55,7 @@ namespace SpeedOMeter
             this.menuItemResetAll = new System.Windows.Forms.MenuItem();
             this.menuItem5 = new System.Windows.Forms.MenuItem();
             this.menuItemExit = new System.Windows.Forms.MenuItem();
-            this.menuItemWidgtes = new System.Windows.Forms.MenuItem();
+            this.menuItemWidgets = new System.Windows.Forms.MenuItem();
             this.menuItemGrid = new System.Windows.Forms.MenuItem();
             this.menuItem2 = new System.Windows.Forms.MenuItem();
             this.viewGraphicCtrl1 = new ViewGraphicCtrl();
@@ -65,7 +65,7 @@ namespace SpeedOMeter
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.Add(this.menuItemOptPopup);
-            this.mainMenu1.MenuItems.Add(this.menuItemWidgtes);
+            this.mainMenu1.MenuItems.Add(this.menuItemWidgets);
             // 
             // menuItemOptPopup
             // 
@@ -126,11 +126,11 @@ namespace SpeedOMeter
             this.menuItemExit.Text = "Выход";
             this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
             // 
-            // menuItemWidgtes
+            // menuItemWidgets
             // 
-            this.menuItemWidgtes.MenuItems.Add(this.menuItemGrid);
-            this.menuItemWidgtes.MenuItems.Add(this.menuItem2);
-            this.menuItemWidgtes.Text = "Вид";
+            this.menuItemWidgets.MenuItems.Add(this.menuItemGrid);
+            this.menuItemWidgets.MenuItems.Add(this.menuItem2);
+            this.menuItemWidgets.Text = "Вид";
             // 
             // menuItemGrid
             // 

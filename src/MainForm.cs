@@ -152,7 +152,7 @@ namespace SpeedOMeter
             GPSWrapper.GPSUpdated -= new EventHandler(m_cWrapper_GPSUpdated);
             cForm.SendSMS = m_bSendSMS;
             cForm.SendSMSIfChanged = m_bSendIfChanged;
-            cForm.SMSAddres = m_strNumberSMS;
+            cForm.SMSAddress = m_strNumberSMS;
             cForm.SMSInterval = m_nIntervalSMS;
             cForm.SMSText = m_strSMSText;
             cForm.ComPortSpeed = GPSWrapper.BaudRate;
@@ -168,7 +168,7 @@ namespace SpeedOMeter
                 GPSWrapper.AlwaysTurnOn = cForm.AlwaysOn;
                 m_bSendSMS = cForm.SendSMS;
                 m_bSendIfChanged = cForm.SendSMSIfChanged;
-                m_strNumberSMS = cForm.SMSAddres;
+                m_strNumberSMS = cForm.SMSAddress;
                 m_nIntervalSMS = cForm.SMSInterval;
                 m_strSMSText = cForm.SMSText;
                 m_bMaximizeWindow = cForm.MaximizeWindows;
@@ -462,7 +462,7 @@ namespace SpeedOMeter
             {
                 MenuItem cMenuItem = new MenuItem();
                 cMenuItem.Text = GPSWrapper.GetWidgetNameAt(i);
-                menuItemWidgtes.MenuItems.Add(cMenuItem);
+                menuItemWidgets.MenuItems.Add(cMenuItem);
                 cMenuItem.Click += new EventHandler(cMenuItem_Click);
             }
         }
@@ -477,10 +477,10 @@ namespace SpeedOMeter
             MenuItem cSender = sender as MenuItem;
             // Widget items start at index 2 because index 0 is "Table" and index 1 is the
             // separator. Item i therefore maps to widget i-2.
-            for (int i = 2; i < menuItemWidgtes.MenuItems.Count; i++)
+            for (int i = 2; i < menuItemWidgets.MenuItems.Count; i++)
             {
-                menuItemWidgtes.MenuItems[i].Checked = false;
-                if (menuItemWidgtes.MenuItems[i] == cSender)
+                menuItemWidgets.MenuItems[i].Checked = false;
+                if (menuItemWidgets.MenuItems[i] == cSender)
                 {
                     ShowWidget(i-2);
                     return;
@@ -517,7 +517,7 @@ namespace SpeedOMeter
             menuItemResetSelected.Text = "Reset selected";
             menuItemResetAll.Text = "Reset all";
             menuItemGrid.Text = "Table";
-            menuItemWidgtes.Text = "View";
+            menuItemWidgets.Text = "View";
             menuItemBroadCastSMS.Text = "Send SMS I'm here";
         }
 
@@ -778,18 +778,18 @@ namespace SpeedOMeter
             viewSensorColCtrl1.Visible = false;
             // The page shown keeps the focus, so that keys reach it when the window is active again.
             ActiveControl = viewGraphicCtrl1;
-            menuItemWidgtes.MenuItems[0].Checked = false;
+            menuItemWidgets.MenuItems[0].Checked = false;
             // The same offset of 2 applies here: items 0 and 1 are the table entry and the
             // separator.
-            for (int i = 2; i < menuItemWidgtes.MenuItems.Count; i++)
+            for (int i = 2; i < menuItemWidgets.MenuItems.Count; i++)
             {
                 if (nIndex == (i - 2))
                 {
-                    menuItemWidgtes.MenuItems[i].Checked = true;
+                    menuItemWidgets.MenuItems[i].Checked = true;
                 }
                 else
                 {
-                    menuItemWidgtes.MenuItems[i].Checked = false;
+                    menuItemWidgets.MenuItems[i].Checked = false;
                 }
             }
             GPSWrapper.CurrentWidget = nIndex;
@@ -809,9 +809,9 @@ namespace SpeedOMeter
             viewSensorColCtrl1.Visible = true;
             viewSensorColCtrl1.Enabled = true;
             UpdateList();
-            for (int i = 0; i < menuItemWidgtes.MenuItems.Count; i++)
+            for (int i = 0; i < menuItemWidgets.MenuItems.Count; i++)
             {
-                menuItemWidgtes.MenuItems[i].Checked = false;
+                menuItemWidgets.MenuItems[i].Checked = false;
             }
             menuItemGrid.Checked = true;
             menuItemResetSelected.Enabled = true;

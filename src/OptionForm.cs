@@ -155,7 +155,7 @@ namespace SpeedOMeter
 			set { this.textBoxSMS.Text = value; }
 		}
 
-		public string SMSAddres
+		public string SMSAddress
 		{
 			get { return this.textBoxAddress.Text; }
 			set { this.textBoxAddress.Text = value; }
@@ -322,12 +322,12 @@ namespace SpeedOMeter
 
             this.labelProgress.Visible = true;
             this.progressBar1.Visible = true;
-            // Ten steps per port, matching FindPortTrheadProc; e.g. 3 ports give a maximum of 30.
+            // Ten steps per port, matching FindPortThreadProc; e.g. 3 ports give a maximum of 30.
             this.progressBar1.Maximum = ports.Length * 10;
             
             // The worker thread is static and reads the form through this field.
             m_cForm = this;
-            this.m_cThreadFind = new Thread(new ThreadStart(OptionForm.FindPortTrheadProc));
+            this.m_cThreadFind = new Thread(new ThreadStart(OptionForm.FindPortThreadProc));
             this.m_cThreadFind.Start();
         }
 
@@ -420,7 +420,7 @@ namespace SpeedOMeter
         /// StopSearch, which marshal to the UI thread. The form, the running flag and the port are
         /// static, so only one search can run at a time.
         /// </summary>
-        protected static void FindPortTrheadProc()
+        protected static void FindPortThreadProc()
         {
             // m_cForm is set just before the thread starts and cleared at the end of a search.
             if (OptionForm.m_cForm == null)
@@ -544,7 +544,7 @@ namespace SpeedOMeter
             this.menuItemCancel.Text = "Cancel";
             this.checkBoxTimer.Text = "Send every";
             this.checkBoxOnlyChanged.Text = "Only if pos changed";
-            this.labelAddres.Text = "Select numbers";
+            this.labelAddress.Text = "Select numbers";
             this.labelMinute.Text = "min";
             this.labelSMS.Text = "Edit text";
             this.listViewTag.Columns[0].Text = "Tags";
@@ -752,7 +752,7 @@ namespace SpeedOMeter
             this.checkBoxTimer = new System.Windows.Forms.CheckBox();
             this.btnAddressBrowse = new System.Windows.Forms.Button();
             this.textBoxAddress = new System.Windows.Forms.TextBox();
-            this.labelAddres = new System.Windows.Forms.Label();
+            this.labelAddress = new System.Windows.Forms.Label();
             this.labelSMS = new System.Windows.Forms.Label();
             this.textBoxSMS = new System.Windows.Forms.TextBox();
             this.tabPage3 = new System.Windows.Forms.TabPage();
@@ -978,7 +978,7 @@ namespace SpeedOMeter
             this.tabPage2.Controls.Add(this.checkBoxTimer);
             this.tabPage2.Controls.Add(this.btnAddressBrowse);
             this.tabPage2.Controls.Add(this.textBoxAddress);
-            this.tabPage2.Controls.Add(this.labelAddres);
+            this.tabPage2.Controls.Add(this.labelAddress);
             this.tabPage2.Controls.Add(this.labelSMS);
             this.tabPage2.Controls.Add(this.textBoxSMS);
             this.tabPage2.Location = new System.Drawing.Point(0, 0);
@@ -1075,12 +1075,12 @@ namespace SpeedOMeter
             this.textBoxAddress.Size = new System.Drawing.Size(205, 21);
             this.textBoxAddress.TabIndex = 3;
             // 
-            // labelAddres
+            // labelAddress
             // 
-            this.labelAddres.Location = new System.Drawing.Point(3, 4);
-            this.labelAddres.Name = "labelAddres";
-            this.labelAddres.Size = new System.Drawing.Size(230, 20);
-            this.labelAddres.Text = "Выбор адресатов";
+            this.labelAddress.Location = new System.Drawing.Point(3, 4);
+            this.labelAddress.Name = "labelAddress";
+            this.labelAddress.Size = new System.Drawing.Size(230, 20);
+            this.labelAddress.Text = "Выбор адресатов";
             // 
             // labelSMS
             // 
@@ -1313,7 +1313,7 @@ namespace SpeedOMeter
         private System.Windows.Forms.CheckBox checkBoxTimer;
         private System.Windows.Forms.Button btnAddressBrowse;
         private System.Windows.Forms.TextBox textBoxAddress;
-        private System.Windows.Forms.Label labelAddres;
+        private System.Windows.Forms.Label labelAddress;
         private System.Windows.Forms.Label labelSMS;
         private System.Windows.Forms.CheckBox checkBoxOnlyChanged;
         private System.Windows.Forms.Label labelMinute;

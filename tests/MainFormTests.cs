@@ -134,7 +134,7 @@ namespace SpeedOMeter.Tests
         {
             MainForm f = StartMainForm();
             ViewGraphicCtrl cView = Get<ViewGraphicCtrl>(f, "viewGraphicCtrl1");
-            MenuItem cView0 = Get<MenuItem>(f, "menuItemWidgtes").MenuItems[2];
+            MenuItem cView0 = Get<MenuItem>(f, "menuItemWidgets").MenuItems[2];
             cView0.PerformClick();
             Assert.Equal(0, GPSWrapper.CurrentWidget);
             Assert.True(cView.Visible);

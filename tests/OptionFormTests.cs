@@ -187,7 +187,7 @@ namespace SpeedOMeter.Tests
                 "Ivan;+7 916 111-22-33;ivan@example.com", "Olga;89035554433;" });
             OptionForm o = new OptionForm();
             o.Show();
-            o.SMSAddres = "89035554433, 8-800-100";
+            o.SMSAddress = "89035554433, 8-800-100";
             Get<TabControl>(o, "tabControl1").SelectedIndex = 1;
             WithDialog<SelectContactForm>(delegate { Click(o, "btnAddressBrowse"); }, delegate (SelectContactForm s)
             {
@@ -198,14 +198,14 @@ namespace SpeedOMeter.Tests
                 cList.Items[1].Checked = true;
                 Click(s, "menuItemOK");
             });
-            Assert.Equal("ivan@example.com, 89035554433, 8-800-100", o.SMSAddres);
+            Assert.Equal("ivan@example.com, 89035554433, 8-800-100", o.SMSAddress);
 
             WithDialog<SelectContactForm>(delegate { Click(o, "btnAddressBrowse"); }, delegate (SelectContactForm s)
             {
                 Get<ListView>(s, "listViewContacts").Items[0].Checked = true;
                 Click(s, "menuItemCancel");
             });
-            Assert.Equal("ivan@example.com, 89035554433, 8-800-100", o.SMSAddres);
+            Assert.Equal("ivan@example.com, 89035554433, 8-800-100", o.SMSAddress);
         }
     }
 }
