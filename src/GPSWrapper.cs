@@ -241,18 +241,18 @@ namespace SpeedOMeter
             if (msg.Msg == GetWndMessageID())
             {
                 int nCode = (int)msg.LParam;
-                int nUnused = (int)msg.WParam;
+                int nWParam = (int)msg.WParam;
                 // LParam zero with WParam zero means a GPS update; a nonzero LParam with WParam
                 // zero is a command code for the main window. Any message with a nonzero WParam is
                 // passed to the base handler only.
-                if (nCode == 0 && nUnused == 0 && GPSUpdated != null)
+                if (nCode == 0 && nWParam == 0 && GPSUpdated != null)
                 {
                     GPSUpdated(this, null);
                     // Forces a collection after each update, so the frequent refreshes cannot let
                     // garbage pile up between fixes.
                     System.GC.Collect();
                 }
-                if (nCode != 0 && nUnused == 0 && m_cMainForm != null)
+                if (nCode != 0 && nWParam == 0 && m_cMainForm != null)
                 {
                     m_cMainForm.ExternalCommand(nCode);
                 }

@@ -830,9 +830,9 @@ namespace SpeedOMeter
             {
                 // Deletes HKCU\Software\Speedometer at startup. When the key is missing, the
                 // exception is swallowed.
-                Microsoft.Win32.RegistryKey cLocalMachine = Microsoft.Win32.Registry.CurrentUser;
-                Microsoft.Win32.RegistryKey cSensorSimulator = cLocalMachine.OpenSubKey("Software", true);
-                cSensorSimulator.DeleteSubKeyTree("Speedometer");
+                Microsoft.Win32.RegistryKey cCurrentUser = Microsoft.Win32.Registry.CurrentUser;
+                Microsoft.Win32.RegistryKey cSoftware = cCurrentUser.OpenSubKey("Software", true);
+                cSoftware.DeleteSubKeyTree("Speedometer");
             }
             catch
             {
