@@ -830,8 +830,7 @@ namespace SpeedOMeter
             {
                 // Deletes HKCU\Software\Speedometer at startup. When the key is missing, the
                 // exception is swallowed.
-                Microsoft.Win32.RegistryKey cCurrentUser = Microsoft.Win32.Registry.CurrentUser;
-                Microsoft.Win32.RegistryKey cSoftware = cCurrentUser.OpenSubKey("Software", true);
+                Microsoft.Win32.RegistryKey cSoftware = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
                 cSoftware.DeleteSubKeyTree("Speedometer");
             }
             catch

@@ -37,22 +37,22 @@ namespace SpeedOMeter
 						if (i == 0)
 						{
 							this.checkBoxSoundOn1.Checked = m_cEvents.Limits[i].UseSound;
-							this.numericUpDownSpeed1.Value = (decimal)(float)m_cEvents.Limits[i].Speed;
-							this.numericUpDownSpeedInter1.Value = (decimal)(float)m_cEvents.Limits[i].SpeedInter;
+							this.numericUpDownSpeed1.Value = (decimal)m_cEvents.Limits[i].Speed;
+							this.numericUpDownSpeedInter1.Value = (decimal)m_cEvents.Limits[i].SpeedInter;
 						}
 
 						if (i == 1)
 						{
 							this.checkBoxSoundOn2.Checked = m_cEvents.Limits[i].UseSound;
-							this.numericUpDownSpeed2.Value = (decimal)(float)m_cEvents.Limits[i].Speed;
-							this.numericUpDownSpeedInter2.Value = (decimal)(float)m_cEvents.Limits[i].SpeedInter;
+							this.numericUpDownSpeed2.Value = (decimal)m_cEvents.Limits[i].Speed;
+							this.numericUpDownSpeedInter2.Value = (decimal)m_cEvents.Limits[i].SpeedInter;
 						}
 
 						if (i == 2)
 						{
 							this.checkBoxSoundOn3.Checked = m_cEvents.Limits[i].UseSound;
-							this.numericUpDownSpeed3.Value = (decimal)(float)m_cEvents.Limits[i].Speed;
-							this.numericUpDownSpeedInter3.Value = (decimal)(float)m_cEvents.Limits[i].SpeedInter;
+							this.numericUpDownSpeed3.Value = (decimal)m_cEvents.Limits[i].Speed;
+							this.numericUpDownSpeedInter3.Value = (decimal)m_cEvents.Limits[i].SpeedInter;
 						}
 					}
 				}
@@ -355,10 +355,9 @@ namespace SpeedOMeter
         /// </summary>
         public void UpdateProgressAndLabel(int nProgress, string strTextLabel)
         {
-            if (this.InvokeRequired == true)
+            if (this.InvokeRequired)
             {
-                UpdateProgressLabelDelegate om = new UpdateProgressLabelDelegate(this.UpdateProgressAndLabel);
-                this.Invoke(om, new object[] { nProgress, strTextLabel });
+                this.Invoke(new UpdateProgressLabelDelegate(this.UpdateProgressAndLabel), new object[] { nProgress, strTextLabel });
                 return;
             }
 
@@ -377,10 +376,9 @@ namespace SpeedOMeter
         /// </summary>
         public void StopSearch(string strComPort)
         {
-            if (this.InvokeRequired == true)
+            if (this.InvokeRequired)
             {
-                StopSearchDelegate om = new StopSearchDelegate(this.StopSearch);
-                this.Invoke(om, new object[] { strComPort });
+                this.Invoke(new StopSearchDelegate(this.StopSearch), new object[] { strComPort });
 
                 return;
             }
